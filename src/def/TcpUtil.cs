@@ -121,9 +121,10 @@ namespace DwsPlc.def
         /// <returns></returns>
         public static string getHexStr(int n, int returnCoun)
         {
-            // The "x" format pads to returnCoun digits but never truncates, so 300 with 2 gives
-            // "12c", not the last two digits; the padding loop below never adds anything.
+            // The "x" format pads to returnCoun digits but never truncates, so a longer value is cut
+            // to its last returnCoun digits here: 300 with 2 gives "2c"; the padding loop below never adds anything.
             string returnStr = n.ToString(string.Format("x{0}", returnCoun));
+            returnStr = returnStr.Substring(Math.Max(0, returnStr.Length - returnCoun));
             if (returnStr.Length < returnCoun)
             {
                 StringBuilder stringBuilder = new StringBuilder();

@@ -28,6 +28,15 @@ namespace DwsPlc.Tests
         }
 
         [Fact]
+        public void GetHexStrCutsAndPads()
+        {
+            Assert.Equal("2c", TcpUtil.getHexStr(300, 2));
+            Assert.Equal("2c", TcpUtil.getHexStr("300", 2));
+            Assert.Equal("000a", TcpUtil.getHexStr(10, 4));
+            Assert.Equal("", TcpUtil.getHexStr("", 2));
+        }
+
+        [Fact]
         public void HexToIntAndHexToIntStr()
         {
             Assert.Equal(255, TcpUtil.HexToInt("FF"));
