@@ -280,7 +280,7 @@ namespace DwsPlc
             // starts on the connection while it shuts down.
             isOpenPlc = false;
             isConnect = false;
-            System.Threading.Thread.Sleep(80);
+            Thread.Sleep(80);
             // Errors from closing are swallowed, so ClosePlc always reports success and always
             // raises the close notice.
             try

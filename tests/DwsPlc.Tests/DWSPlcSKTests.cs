@@ -6,7 +6,7 @@ using SYRAREL.DWS.Cfg;
 namespace DwsPlc.Tests
 {
     /// <summary>
-    /// DWSPlcSK's jobs against the PLC stand-in; PlcCfg is static, so these run one at a time.
+    /// DWSPlcSK against the PLC stand-in; PlcCfg is static, so these run one at a time.
     /// </summary>
     public class DWSPlcSKTests : IDisposable
     {
